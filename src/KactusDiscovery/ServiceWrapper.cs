@@ -14,7 +14,7 @@ namespace KactusDiscovery
 		//valueA: direccion del servidor de aplicaciones (host:puerto), valueB: nombre del servicio
 		public ServiceWrapper(string valueA, string valueB)
 		{
-			var binding = new NetTcpBinding(SecurityMode.None);
+			var binding = new NetTcpBinding(SecurityMode.Transport);
 			binding.MaxReceivedMessageSize = int.MaxValue;
 			binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
 			var factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + "/" + valueB));

@@ -19,7 +19,7 @@ namespace KactusServer
 		public static ServiceHost Abrir(string direccion, string servicio)
 		{
 			var host = new ServiceHost(typeof(KactusServidor));
-			var endpoint = host.AddServiceEndpoint(typeof(IKNmPagnoWCF), new NetTcpBinding(SecurityMode.None),
+			var endpoint = host.AddServiceEndpoint(typeof(IKNmPagnoWCF), new NetTcpBinding(SecurityMode.Transport),
 				"net.tcp://" + direccion + "/" + servicio);
 			KnownTypesBehavior.Apply(endpoint.Contract);
 			host.Open();
