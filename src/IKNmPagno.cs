@@ -7,7 +7,7 @@ namespace KNmPagnoBD
 	[Guid("48678A9A-96AC-4124-A288-38F36C79274E")]
 	public interface IKNmPagno
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string pStDireccion, string pStServicio);
 
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -16,8 +16,8 @@ namespace KNmPagnoBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_direccion;
+		private string g_servicio;
 
 		public KNmPagno()
 		{
@@ -241,17 +241,17 @@ namespace KNmPagnoBD
 
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_direccion, g_servicio);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 				throw new COMException(g_Txterror);
 		}
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string pStDireccion, string pStServicio)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_direccion = pStDireccion;
+			g_servicio = pStServicio;
 
-			com = new ServiceWrapper<IKNmPagnoWCF>(valueA, valueB).Channel;
+			com = new ServiceWrapper<IKNmPagnoWCF>(pStDireccion, pStServicio).Channel;
 		}
 
 		public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)

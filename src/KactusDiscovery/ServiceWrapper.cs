@@ -11,13 +11,13 @@ namespace KactusDiscovery
 	{
 		public T Channel { get; private set; }
 
-		//valueA: direccion del servidor de aplicaciones (host:puerto), valueB: nombre del servicio
-		public ServiceWrapper(string valueA, string valueB)
+		//direccion: host:puerto del servidor de aplicaciones; servicio: nombre del servicio
+		public ServiceWrapper(string direccion, string servicio)
 		{
 			var binding = new NetTcpBinding(SecurityMode.Transport);
 			binding.MaxReceivedMessageSize = int.MaxValue;
 			binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
-			var factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+			var factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + direccion + "/" + servicio));
 			KnownTypesBehavior.Apply(factory.Endpoint.Contract);
 			Channel = factory.CreateChannel();
 		}
