@@ -379,9 +379,9 @@ namespace KNmPagnoBD
 			try
 			{
 				var pData = (object[]) pArrPrograma;
-				object[] pDataIN;
-				com.BuscarPathProgramaArreglo(pData, pStParams, pStTipUsua, pStCodUsua, out pDataIN);
-				pDataOUT = pDataIN;
+				object[] pDataOut;
+				com.BuscarPathProgramaArreglo(pData, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+				pDataOUT = pDataOut;
 			}
 			catch (System.ServiceModel.FaultException ex)
 			{
