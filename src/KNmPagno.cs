@@ -406,8 +406,7 @@ namespace KNmPagnoBD
 			try
 			{
 				var datain = (object[]) pDataIN;
-				var retVal = com.GenerarRMT(datain);
-				return retVal;
+				return com.GenerarRMT(datain);
 			}
 			catch (System.ServiceModel.FaultException ex)
 			{
